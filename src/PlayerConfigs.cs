@@ -32,6 +32,7 @@ public class PlayerConfigs : MonoBehaviour
     public void SetProps()
     {
         charProps = PC.characterProperties;
+        DontDestroyOnLoad(this.gameObject);
     }
 
     private void OnLevelWasLoaded(int level)

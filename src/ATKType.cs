@@ -1,0 +1,10 @@
+/*
+ * The attack lists a melee attack is picked from.
+ */
+public enum ATKType
+{
+    LIGHT,
+    MEDIUM,
+    HEAVY,
+    SPECIAL
+}
