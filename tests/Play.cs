@@ -18,7 +18,6 @@ static class Play
     }
 
     public static void Frames(int n) => Host.Frames(n);
-
     public static void Seconds(float s) => Host.Frames((int)Math.Ceiling(s * 60));
 
     public static void Press(string button)
@@ -35,13 +34,39 @@ static class Play
         Input.axes.Clear();
     }
 
+    // A punch from standing: the press, then the clip's 0.4 s.
+    public static void Punch()
+    {
+        Press("Fire1");
+        Frames(25);
+    }
+
+    public static PlayerController Prego => GameManager._gameManager.Players[0];
     public static T One<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>().First();
     public static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>();
-    public static PlayerController Prego => GameManager._gameManager.Players[0];
+    public static string State(Component c) => c.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
+    public static T Get<T>(object o, string field) =>
+        (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
-    public static object Get(object o, string field) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Public).GetValue(o);
+    public static void Put(Component c, float x, float y) => c.transform.position = new Vector3(x, y, 0f);
 
-    public static string State(Component c) =>
-        c.GetComponent<Animator>().runtimeAnimatorController == null ? null :
-        c.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
+    // An enemy cloned from the scene's prefab: inert until its strategy is set.
+    public static NPCBehavior Enemy(bool espadachin, float x, float y, float hp = 4f)
+    {
+        ControlaWave arena = One<ControlaWave>();
+        GameObject g = UnityEngine.Object.Instantiate(espadachin ? arena.prefabEspadachim : arena.prefabPistoleiro, new Vector3(x, y, 0f), Quaternion.identity);
+        NPCBehavior npc = g.GetComponent<NPCBehavior>();
+        npc.characterProperties.maxHP = npc.characterProperties.currentHP = hp;
+        return npc;
+    }
+
+    public static void Kill(Character c) => c.RecieveDamage(new ATKProperties { Damage = 1000f });
+
+    public static BoxCollider2D Box(GameObject g, float w, float h, bool trigger)
+    {
+        BoxCollider2D box = g.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(w, h);
+        box.isTrigger = trigger;
+        return box;
+    }
 }
