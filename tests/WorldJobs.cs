@@ -122,6 +122,9 @@ public class WorldJobs
         GameManager._gameManager.comboController.AddCombo();
         Vector2 pe = PadreBoss.PeDoJogador(Prego);
         CruzCadente miss = Object.Instantiate(prefab, new Vector3(pe.x + 1.1f, pe.y, 0f), Quaternion.identity);
+        Object.Instantiate(prefab, new Vector3(pe.x, pe.y - 0.7f, 0f), Quaternion.identity);
+        Seconds(1.3f);
+        Assert.Equal(10f, Prego.characterProperties.currentHP);
         CruzCadente hit = Object.Instantiate(prefab, new Vector3(pe.x + 0.9f, pe.y + 0.5f, 0f), Quaternion.identity);
         Frames(1);
         Assert.False(hit.cruz.enabled);

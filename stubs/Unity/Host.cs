@@ -35,10 +35,11 @@ namespace UnityEngine
         /// <summary>Destroys everything and sets time, input and random numbers back to their start.</summary>
         public static void Reset()
         {
+            loading = 0;
             foreach (GameObject g in objects.ToList()) DestroyNow(g);
             objects.Clear(); scenes.Clear(); destroys.Clear(); coroutines.Clear();
             Physics2D.contacts.Clear();
-            pendingScene = null; SceneIndex = -1; loading = 0;
+            pendingScene = null; SceneIndex = -1;
             Time.time = Time.deltaTime = 0f; Time.timeScale = 1f;
             Input.axes.Clear(); Input.buttonsDown.Clear(); Input.touches.Clear();
             Application.isMobilePlatform = false;
@@ -216,19 +217,22 @@ namespace UnityEngine
         internal static T Clone<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            loading++;
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            loading++;
             GameObject copy = CloneTree(source, null, map);
             copy.name = source.name + "(Clone)";
-            foreach (var pair in map)
-                if (pair.Key is Component from && !(from is Transform))
-                {
-                    CopyFields(from, pair.Value, typeof(Component), map);
-                    Defaults(pair.Value, typeof(Component), 0);
-                }
-            if (position is Vector3 p) copy.transform.position = p;
-            if (rotation is Quaternion r) copy.transform.rotation = r;
-            loading--;
+            try
+            {
+                foreach (var pair in map)
+                    if (pair.Key is Component from && !(from is Transform))
+                    {
+                        CopyFields(from, pair.Value, typeof(Component), map);
+                        Defaults(pair.Value, typeof(Component), 0);
+                    }
+                if (position is Vector3 p) copy.transform.position = p;
+                if (rotation is Quaternion r) copy.transform.rotation = r;
+            }
+            finally { loading--; }
             SyncTree(copy);
             return (T)map[original];
         }
