@@ -62,18 +62,18 @@ public class EnemyJobs
     {
         Stage(1);
         GameObject prefab = One<ControlaWave>().prefabPistoleiro.GetComponent<CombatController>().shootPrefab;
-        BulletController pass = Object.Instantiate(prefab, new Vector3(2f, -3f, 0f), Quaternion.Euler(0, 180, 0)).GetComponent<BulletController>();
-        pass.sortOrder = 38;
-        pass.atk = new ATKProperties { Damage = 1f };
-        Seconds(0.4f);
+        BulletController Fire(int lane)
+        {
+            BulletController b = Object.Instantiate(prefab, new Vector3(2f, -3f, 0f), Quaternion.Euler(0, 180, 0)).GetComponent<BulletController>();
+            (b.sortOrder, b.atk) = (lane, new ATKProperties { Damage = 1f });
+            Seconds(0.4f);
+            return b;
+        }
+        BulletController pass = Fire(38);
         Assert.True(pass != null && pass.transform.position.x < -0.5f);
         Assert.Equal(10f, Prego.characterProperties.currentHP);
 
-        BulletController hit = Object.Instantiate(prefab, new Vector3(2f, -3f, 0f), Quaternion.Euler(0, 180, 0)).GetComponent<BulletController>();
-        hit.sortOrder = 37;
-        hit.atk = new ATKProperties { Damage = 1f };
-        Seconds(0.4f);
-        Assert.True(hit == null);
+        Assert.True(Fire(37) == null);
         Assert.Equal(9f, Prego.characterProperties.currentHP);
         Seconds(4f);
         Assert.True(pass == null);

@@ -21,7 +21,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
 
         public static void Destroy(Object obj, float t = 0f) => Host.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => Host.Root(target).persistent = true;
