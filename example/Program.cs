@@ -11,6 +11,7 @@ string[] keys = { "up", "down", "left", "right", "attack", "dodge", "power", "wa
 
 Scenes.Register();
 Host.Load(1);
+Host.Frame();
 Console.WriteLine(Status());
 for (string line; (line = Console.ReadLine()) != null;)
 {
