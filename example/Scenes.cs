@@ -253,7 +253,7 @@ public static class Scenes
         return g;
     }
 
-    static BoxCollider2D Box(GameObject g, float w, float h, bool trigger)
+    public static BoxCollider2D Box(GameObject g, float w, float h, bool trigger)
     {
         BoxCollider2D box = g.AddComponent<BoxCollider2D>();
         box.size = new Vector2(w, h);

@@ -62,11 +62,5 @@ static class Play
 
     public static void Kill(Character c) => c.RecieveDamage(new ATKProperties { Damage = 1000f });
 
-    public static BoxCollider2D Box(GameObject g, float w, float h, bool trigger)
-    {
-        BoxCollider2D box = g.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        box.isTrigger = trigger;
-        return box;
-    }
+    public static BoxCollider2D Box(GameObject g, float w, float h, bool trigger) => Scenes.Box(g, w, h, trigger);
 }

@@ -64,13 +64,14 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D body in Host.Live<Rigidbody2D>()) body.Move(dt);
             List<Collider2D> all = Colliders();
+            List<Rigidbody2D> bodies = all.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             var entered = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (!(a.isTrigger || b.isTrigger) || (ra is null && rb is null) || ReferenceEquals(ra, rb) || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     if (!contacts.Contains((a, b))) entered.Add((a, b));
