@@ -73,6 +73,7 @@ public class HitContagem : MonoBehaviour
         
         qtdGolpe++;
         tempoParaZerar = duracaoContador;
+        GameManager._gameManager.comboController.AddCombo();
 
         comboAtual++;
 

@@ -13,8 +13,8 @@ public class EnemyJobs
         Stage(1);
         NPCBehavior npc = Enemy(true, 6f, -3f);
         npc.myStrategy = EnemyAIStates.CHASE;
-        Frames(2);
-        Assert.True(npc.transform.position.x < 6f);
+        Frames(31);
+        Assert.Equal(5f, npc.transform.position.x, 2);
         Assert.Equal(CharacterStates.WALK, npc.myState);
         Seconds(3f);
         Assert.InRange(npc.transform.position.x - Prego.transform.position.x, 0f, 1.7f);
@@ -126,8 +126,11 @@ public class EnemyJobs
         Assert.False(hc.Xango.activeSelf);
         Press("Fire3");
         Assert.False(hc.Xango.activeSelf);
-        for (int i = 0; i < 12; i++) hc.AcertouGolpe();
-        Assert.Equal(120f, hc.BarraPoder.GetComponent<UnityEngine.UI.Image>().rectTransform.sizeDelta.x);
+        foreach (float width in new[] { 0f, 0f, 0f, 40f, 40f, 40f, 40f, 80f, 80f, 80f, 80f, 120f })
+        {
+            hc.AcertouGolpe();
+            Assert.Equal(width, hc.BarraPoder.GetComponent<UnityEngine.UI.Image>().rectTransform.sizeDelta.x);
+        }
     }
 
     [Fact]

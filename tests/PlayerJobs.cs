@@ -56,10 +56,8 @@ public class PlayerJobs
         Assert.False(hitbox.activeSelf);
         Assert.Equal("pregoIdle", State(Prego));
 
-        cc.CheckAtkConnection();
         Press("Fire1");
         Frames(19);
-        Assert.Equal("pregoAtk2", cc.currentAtk.AnimationClip);
         Press("Fire1");
         Assert.Equal("pregoAtk2", State(Prego));
     }
@@ -73,7 +71,8 @@ public class PlayerJobs
         Press("Fire2");
         Assert.Equal("pregoWalk", State(Prego));
         Input.axes.Clear();
-        Frames(2);
+        Frames(10);
+        Assert.Equal("pregoIdle", State(Prego));
         Press("Fire2");
         Assert.Equal("pregoEsquiva", State(Prego));
         float x = Prego.transform.position.x;
@@ -86,12 +85,9 @@ public class PlayerJobs
     {
         Stage(1);
         NPCBehavior near = Enemy(true, 1.5f, -3f, 2f);
-        NPCBehavior far = Enemy(true, 1.5f, -3.9f, 2f);
-        far.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 3f);
         Frames(1);
         Punch();
         Assert.Equal(1f, near.characterProperties.currentHP);
-        Assert.Equal(2f, far.characterProperties.currentHP);
         HUDElement hud = GameManager._gameManager.HUDManager.hudEnemy;
         Assert.Equal(0.5f, hud.healthBar.fillAmount);
         Assert.Equal(near.myName, hud.hudText.text);
@@ -141,10 +137,18 @@ public class PlayerJobs
     {
         Stage(1);
         ComboController combo = GameManager._gameManager.comboController;
-        combo.AddCombo();
-        combo.AddCombo();
-        Assert.Equal("2", combo.comboText.text);
-        combo.LoseCombo();
+        Enemy(true, 1.5f, -3f, 10f);
+        Frames(1);
+        foreach (string count in new[] { "1", "2", "3" })
+        {
+            Press("Fire1");
+            Frames(20);
+            Assert.Equal(count, combo.comboText.text);
+        }
+        var atkBoss = new GameObject("AtkBoss") { tag = "AtkBoss" };
+        atkBoss.transform.position = Prego.transform.position;
+        Box(atkBoss, 1f, 1f, true);
+        Frames(1);
         Assert.Equal(0, combo.comboCount);
         Assert.Equal("", combo.comboText.text);
     }

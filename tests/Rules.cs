@@ -69,9 +69,12 @@ public class Rules
         Stage(1);
         ControlaWave arena = One<ControlaWave>();
         arena.ondas = new List<ControlaWave.Onda> { new ControlaWave.Onda { pistoleiros = 2, espadachins = 1 } };
-        (arena.maxNaTela, arena.intervalo) = (4, 0.1f);
+        (arena.maxNaTela, arena.intervalo) = (2, 0.1f);
         arena.Iniciar();
         Seconds(0.7f);
+        Assert.Equal(2, All<NPCBehavior>().Length);
+        Kill(One<NPCBehavior>());
+        Seconds(0.2f);
         NPCBehavior[] spawned = All<NPCBehavior>();
         Assert.Equal(2, spawned.OfType<PistoleiroBehavior>().Count());
         Assert.Single(spawned.OfType<EspadachinBehavior>());
@@ -142,7 +145,7 @@ public class Rules
     }
 
     [Fact]
-    public void ReinforcementsComeAtTheirThresholdsButNotOnTheKillingHit()
+    public void ReinforcementsComeAtTheirThresholds()
     {
         Stage(2);
         PadreBoss padre = One<PadreBoss>();
@@ -154,14 +157,6 @@ public class Rules
             Assert.Equal(expected, Called());
             Assert.Equal(vida / 30f, padre.myHUD.healthBar.fillAmount, 3);
         }
-
-        Stage(2);
-        padre = One<PadreBoss>();
-        padre.vidaPadre = 0f;
-        padre.DanoP();
-        Assert.Equal(new[] { false, false }, Called());
-        Frames(1);
-        Assert.Equal(4, Host.SceneIndex);
     }
 
     [Fact]
@@ -207,17 +202,18 @@ public class Rules
     {
         Stage(1);
         Application.isMobilePlatform = true;
-        Assert.True(Plataforma.Celular);
-        Assert.Equal(Vector2.zero, Entrada.Mover(true));
+        PlayerController second = Object.Instantiate(Prego, new Vector3(20f, -3f, 0f), Quaternion.identity);
+        Frames(10);
+        Assert.Equal(-3f, second.transform.position.y);
         Input.touches.Add(new Touch { rawPosition = new Vector2(100f, 100f), position = new Vector2(100f, 160f) });
-        Assert.Equal(new Vector2(0f, 1f), Entrada.Mover(true));
+        Frames(10);
+        Assert.Equal(-3f + 9 * 4f / 60f, second.transform.position.y, 3);
+        Assert.Equal(new Vector3(0f, -3f, 0f), Prego.transform.position);
 
         EnemyManager manager = GameManager._gameManager.enemyManager;
         manager.currentGroup = null;
         Assert.Equal(0, manager.CountActualGroup());
-        manager.MeRemove(Enemy(true, 5f, -3f));
 
-        PlayerController second = Object.Instantiate(Prego, new Vector3(20f, -3f, 0f), Quaternion.identity);
         GameManager._gameManager.Players.Add(second);
         Assert.Same(second, GameManager._gameManager.GetNearestPlayer(new Vector3(15f, -3f, 0f)));
         Assert.Same(Prego, GameManager._gameManager.GetNearestPlayer(new Vector3(5f, -3f, 0f)));

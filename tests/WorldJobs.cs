@@ -81,7 +81,7 @@ public class WorldJobs
     }
 
     [Fact]
-    public void PadreAttacksByDistanceVanishesCallsReinforcementsAndDies()
+    public void PadreAttacksByDistanceVanishesAndDiesWithoutReinforcements()
     {
         Stage(2);
         PadreBoss padre = One<PadreBoss>();
@@ -104,12 +104,9 @@ public class WorldJobs
         Assert.InRange(padre.transform.position.x, padre.limiteX.x - 1f, padre.limiteX.y + 1f);
         Assert.True(Mathf.Abs(padre.transform.position.x - Prego.transform.position.x) > 5f);
 
-        padre.vidaPadre = 21f;
-        padre.DanoP();
-        Assert.True(Get<bool>(padre.reforcos[0], "iniciada"));
-        Assert.False(Get<bool>(padre.reforcos[1], "iniciada"));
         padre.vidaPadre = 0f;
         padre.DanoP();
+        Assert.DoesNotContain(padre.reforcos, r => Get<bool>(r, "iniciada"));
         Frames(1);
         Assert.Equal(4, Host.SceneIndex);
     }
@@ -119,7 +116,7 @@ public class WorldJobs
     {
         Stage(2);
         CruzCadente prefab = One<PadreBoss>().cruz;
-        GameManager._gameManager.comboController.AddCombo();
+        One<HitContagem>().AcertouGolpe();
         Vector2 pe = PadreBoss.PeDoJogador(Prego);
         CruzCadente miss = Object.Instantiate(prefab, new Vector3(pe.x + 1.1f, pe.y, 0f), Quaternion.identity);
         Object.Instantiate(prefab, new Vector3(pe.x, pe.y - 0.7f, 0f), Quaternion.identity);
