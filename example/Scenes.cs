@@ -202,7 +202,7 @@ public static class Scenes
         g.AddComponent<SpriteRenderer>();
         g.AddComponent<Rigidbody2D>();
         Box(g, 0.3f, 0.2f, true);
-        g.AddComponent<BulletController>().speed = 600f;
+        g.AddComponent<BulletController>().speed = 10f;
         return g;
     }
 

@@ -16,7 +16,7 @@ public class BulletController : MonoBehaviour
     void Start()
     {
         rigidBody = this.GetComponent<Rigidbody2D>();
-        rigidBody.linearVelocity = rigidBody.transform.right * Time.deltaTime * speed;
+        rigidBody.linearVelocity = rigidBody.transform.right * speed;
         SpriteRenderer sprite = this.GetComponent<SpriteRenderer>();
         if(sprite != null)
         {

@@ -117,6 +117,9 @@ public class CombatController : MonoBehaviour
         int maxList = ATKsConfig.LightAtks.Count;
         int rand = Random.Range(0, maxList);
         currentAtk = ATKsConfig.LightAtks[rand];
+
+        character.myState = CharacterStates.ATK_MELEE;
+        StartCoroutine("DoAttack", currentAtk.AnimationClip);
     }
 
     public void DoMediumAttack()

@@ -45,6 +45,7 @@ public class EnemySpawn : MonoBehaviour
                     if(enemyGroups[currentGroup].Count() <= 0 && currentGroup == (enemyGroups.Count - 1))
                     {
                         gameManager.NextStage(4);
+                        isActivated = false;
                     }
                     else                    
                         isActivated = false;

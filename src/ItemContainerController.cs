@@ -1,7 +1,7 @@
 /*
- * Breakable crate: each attack hitbox on a nearby sorting lane removes one HP and plays Damage. At
- * zero it plays Death and spawns itemPrefab. DestroyGO and DisableColliders are public for
- * removing it afterwards.
+ * Breakable crate: while HP is left, each attack hitbox on a nearby sorting lane removes one HP and
+ * plays Damage. At zero it plays Death and spawns itemPrefab once. DestroyGO and DisableColliders
+ * are public for removing it afterwards.
  */
 using UnityEngine;
 
@@ -29,7 +29,7 @@ public class ItemContainerController : MonoBehaviour
         // Lanes match when the attacker's and the crate's sortOrder differ by under 12: 105
         // against 100 hits, 120 against 100 doesn't. The attacker needs a CombatController in its
         // parents.
-        if (collision.tag == "Atk" && Mathf.Abs(collision.gameObject.GetComponentInParent<CombatController>().sortingOrder.sortOrder - this.sortingOrder.sortOrder) < 12)
+        if (collision.tag == "Atk" && HP > 0 && Mathf.Abs(collision.gameObject.GetComponentInParent<CombatController>().sortingOrder.sortOrder - this.sortingOrder.sortOrder) < 12)
         {
             HP--;
             animator.SetTrigger("Damage");

@@ -50,7 +50,7 @@ public class EnemyJobs
         Assert.Equal(CharacterStates.ATK_RANGED, gun.myState);
         Seconds(0.35f);
         BulletController bullet = One<BulletController>();
-        Assert.True(bullet.GetComponent<Rigidbody2D>().linearVelocity.x < 0f);
+        Assert.Equal(-bullet.speed, bullet.GetComponent<Rigidbody2D>().linearVelocity.x, 3);
 
         gun.myStrategy = EnemyAIStates.FLEE;
         Seconds(1f);

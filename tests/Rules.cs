@@ -34,7 +34,7 @@ public class Rules
     }
 
     [Fact]
-    public void ComboIndexRunsZeroOneTwoZeroAndResetsWhenTheWindowCloses()
+    public void ComboIndexRunsZeroOneTwoZeroResetsWhenTheWindowClosesAndMeleeFallsBackToLight()
     {
         Stage(1);
         CombatController cc = Prego.combatController;
@@ -48,6 +48,14 @@ public class Rules
         Seconds(0.7f);
         Assert.False(cc.connected);
         Assert.Equal("pregoAtk1", Next());
+
+        NPCBehavior lightOnly = Enemy(true, 30f, -3f);
+        Frames(1);
+        lightOnly.combatController.DoAttackMelee();
+        Frames(1);
+        Assert.Equal(CharacterStates.ATK_MELEE, lightOnly.myState);
+        Assert.Equal("espadachinAtk", State(lightOnly));
+        Assert.False(lightOnly.combatController.canAttack);
     }
 
     [Fact]

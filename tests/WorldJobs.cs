@@ -55,6 +55,7 @@ public class WorldJobs
         Kill(second);
         Frames(2);
         Assert.Equal(4, Host.SceneIndex);
+        Assert.False(spawn.isActivated);
     }
 
     [Fact]
@@ -160,9 +161,14 @@ public class WorldJobs
         Punch();
         Assert.Equal(1f, crate.HP);
         Assert.Empty(All<FoodController>());
-        Punch();
+        NPCBehavior espadachin = Enemy(true, 7.9f, -3.5f);
+        Frames(1);
+        Prego.transform.Find("Atk").gameObject.SetActive(true);
+        espadachin.transform.Find("Atk").gameObject.SetActive(true);
+        Frames(1);
+        Assert.Equal(0f, crate.HP);
         Assert.Single(All<FoodController>());
-        Seconds(0.3f);
+        Seconds(0.6f);
         Assert.True(crate == null);
     }
 
