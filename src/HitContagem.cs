@@ -91,8 +91,8 @@ public class HitContagem : MonoBehaviour
 
     public void LiberarXango()
     {
-        // Needs exactly 30. The cap in AcertouGolpe makes a full bar equal exactly that.
-        if(poderAtual == 30)
+        // Needs a full bar. The cap in AcertouGolpe makes a full bar equal exactly total_poder.
+        if(poderAtual == total_poder)
         {
             poderAtual = 0;
             BarraPoder.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(poderAtual * 4, 30);
@@ -133,7 +133,7 @@ public class HitContagem : MonoBehaviour
 
             // Dano no Padre
             
-            PadreBoss[] padres = Object.FindObjectsByType<PadreBoss>(); ;
+            PadreBoss[] padres = Object.FindObjectsByType<PadreBoss>();
 
             foreach (PadreBoss padre in padres)
             {
