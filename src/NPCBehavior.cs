@@ -67,7 +67,7 @@ public abstract class NPCBehavior : Character
     {
         if (!isDead() && myState != CharacterStates.DEATH)
         {
-            distance = Vector2.Distance ( (Vector2)transform.position, (Vector2)PlayerTarget.transform.position);
+            distance = Vector2.Distance(transform.position, PlayerTarget.transform.position);
 
             // Facing only updates while no attack is running, so an attack keeps its direction.
             if (combatController.canAttack)
@@ -93,7 +93,7 @@ public abstract class NPCBehavior : Character
     bool NoAlcance()
     {
         // distância do inimigo até o player
-        Vector2 distancia = (Vector2)(PlayerTarget.transform.position - transform.position);
+        Vector2 distancia = PlayerTarget.transform.position - transform.position;
         // Reach is a box, not a circle. With dx 1.5 and dy 0.7 the player is out of reach, even
         // though the straight-line distance is about 1.66.
         return Mathf.Abs(distancia.x) <= AlcanceX && Mathf.Abs(distancia.y) <= AlcanceY;
@@ -108,10 +108,9 @@ public abstract class NPCBehavior : Character
             // at x=5 and the enemy at x=8, the target is 6.3, which lies inside the 1.7 reach.
             target.x += (transform.position.x >= target.x ? 1f : -1f) * 1.3f;
             target.y += desvioY;
-            float speedAux = speed * Time.deltaTime;
 
             // MoveTowards moves at most speed·deltaTime per frame and never overshoots the target.
-            Vector2 novaPos = Vector2.MoveTowards((Vector2)transform.position, target, speedAux);
+            Vector2 novaPos = Vector2.MoveTowards(transform.position, target, speed * Time.deltaTime);
             myBody.MovePosition(novaPos);
             myState = CharacterStates.WALK;
         }
@@ -128,9 +127,7 @@ public abstract class NPCBehavior : Character
         {
             // A negative step makes MoveTowards move away from the player. This only happens
             // within 6 units.
-            float speedAuxFlee = -1f * speed * Time.deltaTime;
-
-            Vector2 novaPos = Vector2.MoveTowards((Vector2)transform.position, (Vector2)PlayerTarget.transform.position, speedAuxFlee);
+            Vector2 novaPos = Vector2.MoveTowards(transform.position, PlayerTarget.transform.position, -speed * Time.deltaTime);
             myBody.MovePosition(novaPos);
         }
     }
