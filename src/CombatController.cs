@@ -67,7 +67,7 @@ public class CombatController : MonoBehaviour
             // Trace: the first swing with nothing connected keeps index 0. After it lands, the
             // next swings use 1 and then 2. At 2 the else branch resets the index, so the chain
             // runs 0, 1, 2, 0.
-            if(AtkNum < 2f)
+            if(AtkNum < 2)
             {
                 if (connected){
                     connectedCounter = 0;
@@ -243,9 +243,8 @@ public class CombatController : MonoBehaviour
         canAttack = false; // me proibo de atacar quando estou atacando
         audioSource.clip = currentAtk.audioClip;
         character.ChangeAnimationState(atk);
-        float time = currentAtk.animationSeconds;
         // The lock lasts for animationSeconds from the attack data, not for the clip's own length.
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(currentAtk.animationSeconds);
 
         character.myState = CharacterStates.IDLE;
         canAttack = true; // em seguida, quando terminar o ataque, libero novamente para atacar

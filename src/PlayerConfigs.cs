@@ -54,9 +54,7 @@ public class PlayerConfigs : MonoBehaviour
             else
             {
                 PC.characterProperties = charProps;
-                charProps = PC.characterProperties;
-                float hp = PC.characterProperties.GetRelativeHealth();
-                GameManager._gameManager.HUDManager.FillHealthBar(hp);
+                GameManager._gameManager.HUDManager.FillHealthBar(PC.characterProperties.GetRelativeHealth());
             }
             }
     }
