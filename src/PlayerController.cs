@@ -352,7 +352,7 @@ public class PlayerController : Character
 
     public override void LeveiDano()
     {
-        if (podeSomDano == true) // continua num só dano
+        if (podeSomDano) // continua num só dano
         {
             podeSomDano = false; 
             if (SomDano != null)

@@ -34,7 +34,7 @@ public class PoderRaio : MonoBehaviour
             if (other.gameObject.name == "Padre")
             {
                 Debug.Log("OI");
-                other.gameObject.GetComponent<PadreBoss>().vidaPadre = other.gameObject.GetComponent<PadreBoss>().vidaPadre - 2;
+                other.gameObject.GetComponent<PadreBoss>().vidaPadre -= 2;
                 other.gameObject.GetComponent<PadreBoss>().DanoP();
             }
         } 
