@@ -56,6 +56,8 @@ public class CruzCadente : MonoBehaviour
         cruz.enabled = false;
 
         // Aviso: a luz cresce e treme
+        // An aviso of zero makes the step infinite, so that phase lasts a single frame instead of
+        // failing.
         for (float t = 0f; t < 1f; t += Time.deltaTime / aviso)
         {
             // The flicker multiplier runs between 0.5 and 1: at t = 0.5, sin(11) is about -1,
@@ -103,8 +105,6 @@ public class CruzCadente : MonoBehaviour
         }
         cruz.enabled = false;
 
-        // An aviso of zero makes the step infinite, so that phase lasts a single frame instead of
-        // failing.
         Destroy(gameObject, 2f);
     }
 
