@@ -1,4 +1,4 @@
-// The rules the jobs rest on: lanes, the combo index, reach, arenas and their offering, the open
+// The rules the game rests on: lanes, the combo index, reach, arenas and their offering, the open
 // path, the boss's thresholds and vanish, health, and the input and manager helpers.
 using System;
 using System.Collections.Generic;

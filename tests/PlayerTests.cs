@@ -1,9 +1,9 @@
-// Jobs 1 to 6 and 20: the start, and Prego walking, punching, dodging, hitting and being hurt.
+// The start, and Prego walking, punching, dodging, hitting and being hurt.
 using UnityEngine;
 using Xunit;
 using static Play;
 
-public class PlayerJobs
+public class PlayerTests
 {
     [Fact]
     public void StartLoadsTheStageAndNamesEnemies()

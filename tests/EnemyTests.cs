@@ -1,11 +1,11 @@
-// Jobs 7 to 12: the enemy AI, bullets, dying enemies, the hit counter and power, and the arena.
+// The enemy AI, bullets, dying enemies, the hit counter and power, and the arena.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
 
-public class EnemyJobs
+public class EnemyTests
 {
     [Fact]
     public void EnemyChasesIntoReachAndAttacks()

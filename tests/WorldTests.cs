@@ -1,4 +1,4 @@
-// Jobs 13 to 19 and 21 to 23: stages, spawners, the boss, crosses, food, crates, cameras, sounds
+// Stages, spawners, the boss, crosses, food, crates, cameras, sounds
 // and the small helpers.
 using System.Collections.Generic;
 using Unity.Cinemachine;
@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-public class WorldJobs
+public class WorldTests
 {
     [Fact]
     public void ExitLoadsTheNextStageOnlyWithThePathFreeCarryingHealth()
